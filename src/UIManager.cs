@@ -158,6 +158,7 @@ public class UIManager : MonoBehaviour
 
     private void OnCutsceneContinue()
     {
+        StopAllCoroutines(); // Continue replaces the automatic return to the menu.
         HideCutscene();
         // Order matters: HideCutscene sets timeScale to 1, so the victory screen must come after
         // it to pause again.
