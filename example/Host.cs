@@ -108,7 +108,7 @@ public class Host
         text.AppendLine(Format("bubble {0}, alpha {1:0.00} | carousel angle {2:0.0}, scale {3:0.00} | kid y {4:0.00}",
             bubble.sprite?.name ?? "none", bubble.color.a, carousel.rotation.eulerAngles.z % 360f, carousel.localScale.x,
             Scene.Kid.transform.localPosition.y));
-        text.AppendLine(Format("camera tilt {0:0.00} at ({1:0.000}, {2:0.000})",
+        text.AppendLine(Format("camera tilt {0:0.00}, offset ({1:0.000}, {2:0.000})",
             camera.rotation.eulerAngles.z, camera.position.x, camera.position.y));
         text.Append("dropdown sample: ").Append(Scene.DropdownText.text);
         return text.ToString();
