@@ -19,7 +19,6 @@ public class GameScene
     public KidController Kid;
     public EmotionBubbleController Bubble;
     public CameraController Camera;
-    public DropdownSample Dropdowns;
     public TMP_Dropdown FirstDropdown, SecondDropdown;
     public TextMeshProUGUI DropdownText;
     public Button DropdownButton;
@@ -100,16 +99,16 @@ public class GameScene
         new GameObject("Moving Safe Zone").AddComponent<MovingSafeZone>();
 
         var sample = new GameObject("Dropdown Sample");
-        scene.Dropdowns = sample.AddComponent<DropdownSample>();
+        var dropdowns = sample.AddComponent<DropdownSample>();
         scene.FirstDropdown = sample.AddComponent<TMP_Dropdown>();
         scene.SecondDropdown = sample.AddComponent<TMP_Dropdown>();
         scene.SecondDropdown.value = -1; // the placeholder: nothing picked yet
         scene.DropdownText = sample.AddComponent<TextMeshProUGUI>();
-        Serialize(scene.Dropdowns, "text", scene.DropdownText);
-        Serialize(scene.Dropdowns, "dropdownWithoutPlaceholder", scene.FirstDropdown);
-        Serialize(scene.Dropdowns, "dropdownWithPlaceholder", scene.SecondDropdown);
+        Serialize(dropdowns, "text", scene.DropdownText);
+        Serialize(dropdowns, "dropdownWithoutPlaceholder", scene.FirstDropdown);
+        Serialize(dropdowns, "dropdownWithPlaceholder", scene.SecondDropdown);
         scene.DropdownButton = sample.AddComponent<Button>();
-        scene.DropdownButton.onClick.AddListener(scene.Dropdowns.OnButtonClick);
+        scene.DropdownButton.onClick.AddListener(dropdowns.OnButtonClick);
         return scene;
     }
 }

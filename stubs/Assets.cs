@@ -21,7 +21,7 @@ namespace UnityEngine
     public class SpriteRenderer : Component
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
+        public Color color { get; set; } = new Color { a = 1f };
     }
 
     public class AudioClip : Object { }

@@ -36,10 +36,10 @@ namespace UnityEngine
         public Rect(float width) { this.width = width; }
     }
 
+    /// <summary>Only the alpha: nothing is drawn, so the scripts' fades are all a colour carries here.</summary>
     public struct Color
     {
-        public float r, g, b, a;
-        public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public float a;
     }
 
     /// <summary>Objects have no parents here, so the local position is the position.</summary>
