@@ -107,7 +107,8 @@ public class GameManager : MonoBehaviour
 
     public void LoadLevel(LevelData level)
     {
-        currentLevel = level;
+        // A runtime copy, so MovingSafeZone's moving band never changes the shared asset.
+        currentLevel = Instantiate(level);
         
         deceleration = level.deceleration;
         maxSpeed = level.maxSpeed;

@@ -39,6 +39,13 @@ public class MovingSafeZone : MonoBehaviour
         if (GameManager.Instance == null || GameManager.Instance.currentLevel == null)
             return;
 
+        // Another level was loaded: stop until level 5 is loaded again.
+        if (GameManager.Instance.currentLevel.levelNumber != 5)
+        {
+            isMoving = false;
+            return;
+        }
+
         if (!GameManager.Instance.isPlaying || GameManager.Instance.isGameOver)
             return;
 
@@ -53,7 +60,7 @@ public class MovingSafeZone : MonoBehaviour
         float newMin = clampedCenter - halfWidth;
         float newMax = clampedCenter + halfWidth;
 
-        // Writing to the asset means the moved band persists into later level loads.
+        // currentLevel is GameManager's runtime copy, so the asset keeps its authored band.
         GameManager.Instance.currentLevel.safeMin = newMin;
         GameManager.Instance.currentLevel.safeMax = newMax;
     }
@@ -71,8 +78,7 @@ public class MovingSafeZone : MonoBehaviour
             }
             else
             {
-                // The center is taken from the asset's band at activation, which this script may
-                // already have moved.
+                // The center is taken from the loaded level's band at activation.
                 initialCenter = (GameManager.Instance.currentLevel.safeMin + GameManager.Instance.currentLevel.safeMax) / 2f;
             }
             isMoving = true;

@@ -11,6 +11,12 @@ namespace UnityEngine
     {
         public string name { get; set; }
 
+        /// <summary>A field-by-field copy; used here for assets, whose fields are plain values.</summary>
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            return (T)original.MemberwiseClone();
+        }
+
         /// <summary>The first such component on an active object of the loaded scene, or null.</summary>
         public static T FindObjectOfType<T>() where T : Object
         {

@@ -137,6 +137,10 @@ public class JobTests : GameTest
             Assert.InRange(level.safeMin, 0f, 500f);
             Assert.InRange(level.safeMax, 100f, 600f);
         }
+        // The level asset keeps its band, and a level loaded after level 5 stands still.
+        Assert.Equal((150f, 350f), (game.levels[4].safeMin, game.levels[4].safeMax));
+        Run("start 0", "wait 1");
+        Assert.Equal((150f, 350f), (game.currentLevel.safeMin, game.currentLevel.safeMax));
     }
 
     [Fact]
