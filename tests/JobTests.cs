@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>One test a job of ../shared/jobs.md, in its order, through the start's scene.</summary>
+/// <summary>One test for each job the game offers, through the start's scene.</summary>
 public class JobTests : GameTest
 {
     private int Count(string text) => Regex.Matches(log.ToString(), Regex.Escape(text)).Count;
